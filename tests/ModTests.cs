@@ -52,4 +52,14 @@ public class ModTests
         Assert.Equal(Player.StTempleFall, player.StateMachine.State);
         Assert.True(player.DummyGravity);
     }
+
+    [Fact]
+    public void Nyan2FadesToBlackAndCompletesTheArea()
+    {
+        Enter("nyan2");
+        RunCutscene();
+        Assert.True(level.Completed);
+        Assert.Equal("cynelin/albetra/black", level.Session.ColorGrade);
+        Assert.Equal(Player.StNormal, player.StateMachine.State);
+    }
 }

@@ -47,6 +47,13 @@ namespace Celeste.Mod.peldaro.Triggers
                 Scene.Add(new Nyan_CS1(player));
                 RemoveSelf();
             }
+            bool flag2 = eventName == "nyan2" && !level.Session.GetFlag("event_nyan2");
+            if (flag2)
+            {
+                level.Session.SetFlag("event_nyan2", true);
+                Scene.Add(new Nyan_CS2(player));
+                RemoveSelf();
+            }
         }
 
 
