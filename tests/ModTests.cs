@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Celeste;
+using Celeste.Mod.peldaro.Entities;
 using Celeste.Mod.peldaro.Triggers;
 using Microsoft.Xna.Framework;
+using Monocle;
 using Xunit;
 
 namespace peldaro.Tests;
@@ -40,6 +44,33 @@ public class ModTests
         }
     }
 
+    private static string Output(Action action)
+    {
+        StringWriter output = new();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    [Fact]
+    public void TriggerStartsNothingWithoutItsEventOrOnceItsFlagIsSet()
+    {
+        level.Session.SetFlag("event_nyan0");
+        NyanTrigger empty = Enter("");
+        NyanTrigger played = Enter("nyan0");
+        Assert.Same(level, empty.Scene);
+        Assert.Same(level, played.Scene);
+        Assert.Null(level.Tracker.GetEntity<CutsceneEntity>());
+    }
+
     [Fact]
     public void Nyan0StopsThePlayerTalksAndLetsThePlayerFall()
     {
@@ -61,5 +92,66 @@ public class ModTests
         Assert.True(level.Completed);
         Assert.Equal("cynelin/albetra/black", level.Session.ColorGrade);
         Assert.Equal(Player.StNormal, player.StateMachine.State);
+    }
+
+    [Fact]
+    public void TrackerStaysPutWithoutAPlayerElseFloatsOverItAndTurnsTowardItsGoal()
+    {
+        GlitchTracker first = new(Data("followIndex", 0), level.LevelOffset);
+        GlitchTracker second = new(Data("followIndex", 1), level.LevelOffset);
+        level.Remove(player);
+        level.Add(first);
+        level.Add(second);
+        level.Update();
+        Assert.Equal(level.LevelOffset, first.Position);
+        level.Add(player);
+        level.Update();
+        Assert.Equal(new Vector2(player.X, player.Top - 8f), first.Position);
+        string drawn = Output(level.Render);
+        Assert.Contains($"rotation {(float)Math.Atan2(first.Y + 1112f, first.X - 2367f)}", drawn);
+        Assert.Contains($"rotation {(float)Math.Atan2(second.Y + 40f, second.X - 10687f)}", drawn);
+    }
+
+    [Fact]
+    public void Nyan1RemovesTheMarkerMidDialogueAndLeavesThePlayerAtTheBossStart()
+    {
+        GlitchTracker tracker = new(Data("followIndex", 1), level.LevelOffset);
+        level.Add(tracker);
+        Enter("nyan1");
+        string said = Output(RunCutscene);
+        int death = said.IndexOf("sound event:/char/madeline/death");
+        Assert.Contains("say:", said[..death]);
+        Assert.Contains("say:", said[death..]);
+        Assert.Null(tracker.Scene);
+        Assert.Equal(10636f, player.X);
+        Assert.True(level.Session.GetFlag("boss_start_tele"));
+    }
+
+    [Fact]
+    public void BossRoomMoveKeepsThePlayerAndFollowersAndHappensOnce()
+    {
+        Entity[] berries = { new(new Vector2(10580, -30)), new(new Vector2(10590, -40)) };
+        for (int id = 0; id < 2; id++)
+        {
+            Follower follower = new(new EntityID("c-rift", id));
+            berries[id].Add(follower);
+            level.Add(berries[id]);
+            player.Get<Leader>().Followers.Add(follower);
+        }
+        player.Dashes = 2;
+        level.Add(new stupidFuckingFix(level, player));
+        for (int frame = 0; frame < 40; frame++)
+        {
+            level.Update();
+        }
+        Assert.Equal("d-boss", level.Session.Level);
+        Assert.Same(player, level.Tracker.GetEntity<Player>());
+        Assert.Equal(new Vector2(10636, level.Bounds.Top + 152), player.Position);
+        Assert.Equal(1, player.Dashes);
+        Assert.Equal(1, level.Session.Inventory.Dashes);
+        Assert.All(berries, berry => Assert.Equal(new Vector2(10590, 320), berry.Position));
+        Assert.All(berries, berry => Assert.Same(level, berry.Scene));
+        Assert.Equal(new[] { 0, 1 }, level.Session.DoNotLoad.Select(id => id.ID).Order());
+        Assert.Equal(2, level.Entities.OfType<DashBlock>().Count());
     }
 }
