@@ -21,7 +21,7 @@ namespace Celeste.Mod.peldaro.Triggers
 		public NyanTrigger(EntityData data, Vector2 offset)
 		: base(data, offset)
 		{
-			// Defaults to empty, which matches neither event, so entering does nothing.
+			// Defaults to empty, which matches no event, so entering does nothing.
 			eventName = data.Attr("event", "");
 		}
 
