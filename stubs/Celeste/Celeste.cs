@@ -176,7 +176,7 @@ public class Level : Scene
         LoadLevel(Player.IntroTypes.None, true);
     }
 
-    public Vector2 LevelOffset => new(Bounds.Left, Bounds.Top);
+    public Vector2 LevelOffset => Bounds.Location.ToVector2();
 
     public void ResetZoom() { }
 
@@ -217,7 +217,7 @@ public class Level : Scene
         Console.WriteLine($"room {Session.Level} loaded at {Bounds}");
     }
 
-    public Vector2 GetSpawnPoint(Vector2 from) => new(rooms[Session.Level].Left, rooms[Session.Level].Top);
+    public Vector2 GetSpawnPoint(Vector2 from) => rooms[Session.Level].Location.ToVector2();
 }
 
 public static class Textbox
