@@ -123,6 +123,7 @@ public class ModTests
         Assert.Contains("say:", said[..death]);
         Assert.Contains("say:", said[death..]);
         Assert.Null(tracker.Scene);
+        Assert.Contains($"death at {tracker.Position}", said);
         Assert.Equal(10636f, player.X);
         Assert.True(level.Session.GetFlag("boss_start_tele"));
     }

@@ -38,8 +38,8 @@ public class Nyan_CS1 : CutsceneEntity
         // throws.
         GlitchTracker tracker = Scene.Tracker.GetEntity<GlitchTracker>();
         tracker.RemoveSelf();
-        level.Displacement.AddBurst(Center, 0.5f, 0f, 80f, 0.666f, Ease.QuadOut, Ease.QuadOut);
-        Audio.Play("event:/char/madeline/death", Position);
+        level.Displacement.AddBurst(tracker.Center, 0.5f, 0f, 80f, 0.666f, Ease.QuadOut, Ease.QuadOut);
+        Audio.Play("event:/char/madeline/death", tracker.Position);
         level.Shake(0.2f);
         // The death effect is added to this cutscene, not the level, and is drawn at the marker's
         // last position.

@@ -257,7 +257,7 @@ public static class Audio
 {
     public static EventInstance Play(string path, Vector2? position = null)
     {
-        Console.WriteLine("sound " + path);
+        Console.WriteLine("sound " + path + (position == null ? "" : " at " + position));
         return new EventInstance();
     }
 }
