@@ -140,7 +140,7 @@ public class ModTests
             player.Get<Leader>().Followers.Add(follower);
         }
         player.Dashes = 2;
-        level.Add(new stupidFuckingFix(level, player));
+        level.Add(new BossRoomTeleport(level, player));
         for (int frame = 0; frame < 40; frame++)
         {
             level.Update();

@@ -50,7 +50,7 @@ public class Nyan_CS1 : CutsceneEntity
     public override void OnEnd(Level level)
     {
         // The teleport entity is handed the same player; it fires about ten frames later.
-        level.Add(new stupidFuckingFix(level, player));
+        level.Add(new BossRoomTeleport(level, player));
         level.Session.SetFlag("boss_start_tele", true);
         player.StateMachine.State = Player.StNormal;
         player.DummyGravity = true;

@@ -8,12 +8,12 @@ namespace Celeste.Mod.peldaro.Entities;
 /// Waits ten 60fps frames after the cutscene ends, then moves the player and followers into
 /// "d-boss" at end of frame.
 /// </summary>
-public class stupidFuckingFix : Entity
+public class BossRoomTeleport : Entity
 {
     public Level level;
     public Player player;
     public float timer;
-    public stupidFuckingFix(Level lvl, Player pl)
+    public BossRoomTeleport(Level lvl, Player pl)
     {
         level = lvl;
         player = pl;
