@@ -29,57 +29,53 @@ public class BossRoomTeleport : Entity
         // itself.
         if (timer >= 10f)
         {
-            var player2 = player;
-            Vector2 goldpos = Vector2.Zero;
+            Vector2 followerPos = Vector2.Zero;
             var leader = player.Get<Leader>();
-            foreach (Follower theee in leader.Followers)
+            foreach (Follower follower in leader.Followers)
             {
-                if (theee.Entity != null)
+                if (follower.Entity != null)
                 {
                     // Global keeps followers alive through UnloadLevel; DoNotLoad stops a second
                     // copy spawning later.
-                    theee.Entity.AddTag((int)Tags.Global);
-                    level.Session.DoNotLoad.Add(theee.ParentEntityID);
+                    follower.Entity.AddTag((int)Tags.Global);
+                    level.Session.DoNotLoad.Add(follower.ParentEntityID);
                     // With several followers, only the last one's position is kept.
-                    goldpos = theee.Entity.Position;
+                    followerPos = follower.Entity.Position;
                 }
             }
             // The room swap is deferred to end of frame so no entity update runs against a
             // half-loaded level.
             level.OnEndOfFrame += delegate
             {
-                var topLeft = new Vector2(level.LevelOffset.X + level.Bounds.Width - player2.X, player2.Y - level.LevelOffset.Y);
-                var theOffset = level.LevelOffset;
-                var pplayerpos = player2.Position - level.LevelOffset;
-                var oldcampos = level.Camera.Position - level.LevelOffset;
-                var pfacing = player.Facing;
+                var oldOffset = level.LevelOffset;
+                var facing = player.Facing;
 
                 // The player is removed before UnloadLevel and added back after LoadLevel, so the
                 // same instance keeps state and followers.
-                level.Remove(player2);
+                level.Remove(player);
                 level.UnloadLevel();
                 level.Session.Level = "d-boss";
-                level.Session.RespawnPoint = new Vector2?(level.GetSpawnPoint(new Vector2(level.Bounds.Left, level.Bounds.Top)));
+                level.Session.RespawnPoint = level.GetSpawnPoint(new Vector2(level.Bounds.Left, level.Bounds.Top));
                 level.Session.FirstLevel = false;
                 level.LoadLevel(Player.IntroTypes.None, false);
                 level.Camera.Position = level.LevelOffset;
                 level.Session.Inventory.Dashes = 1;
                 // Caps current dashes to the one-dash inventory of the new room.
-                player2.Dashes = Math.Min(player2.Dashes, 1);
-                level.Add(player2);
-                player2.Position = new Vector2(10636, level.LevelOffset.Y + (19f * 8f));
-                foreach (Follower theee in leader.Followers)
+                player.Dashes = Math.Min(player.Dashes, 1);
+                level.Add(player);
+                player.Position = new Vector2(10636, level.LevelOffset.Y + (19f * 8f));
+                foreach (Follower follower in leader.Followers)
                 {
                     // Every follower is placed at the same point, 360 pixels below the saved
                     // position.
-                    theee.Entity.Position = goldpos + new Vector2(0f, 360f);
+                    follower.Entity.Position = followerPos + new Vector2(0f, 360f);
                 }
 
-                player2.Facing = pfacing;
+                player.Facing = facing;
 
                 // Moves the hair by the change in level offset so it does not trail across the
                 // screen from the old room.
-                player2.Hair.MoveHairBy(level.LevelOffset - theOffset);
+                player.Hair.MoveHairBy(level.LevelOffset - oldOffset);
 
                 if (level.Wipe != null)
                 {
@@ -89,13 +85,13 @@ public class BossRoomTeleport : Entity
 
                 level.Flash(Color.White, false);
                 level.Shake(0.3f);
-                level.Add(new LightningStrike(new Vector2(player2.X + 60, level.Bounds.Bottom - 180), 10, 200f));
-                level.Add(new LightningStrike(new Vector2(player2.X + 220, level.Bounds.Bottom - 180), 40, 200f, 0.25f));
+                level.Add(new LightningStrike(new Vector2(player.X + 60, level.Bounds.Bottom - 180), 10, 200f));
+                level.Add(new LightningStrike(new Vector2(player.X + 220, level.Bounds.Bottom - 180), 40, 200f, 0.25f));
                 Audio.Play("event:/new_content/game/10_farewell/lightning_strike");
                 // Blocks are placed relative to the camera, which was just set to the level
                 // offset; the fixed EntityIDs keep the two blocks distinct.
-                level.Add(new DashBlock(new Vector2(level.Camera.X + 64, level.Camera.Y + (19f * 8f)), 'n', 64, 64, false, false, false, new EntityID($"cynelin/albetra/bmap", 2999)));
-                level.Add(new DashBlock(new Vector2(level.Camera.X + 192, level.Camera.Y + (19f * 8f)), 'n', 64, 64, false, false, false, new EntityID($"cynelin/albetra/bmap", 3000)));
+                level.Add(new DashBlock(new Vector2(level.Camera.X + 64, level.Camera.Y + (19f * 8f)), 'n', 64, 64, false, false, false, new EntityID("cynelin/albetra/bmap", 2999)));
+                level.Add(new DashBlock(new Vector2(level.Camera.X + 192, level.Camera.Y + (19f * 8f)), 'n', 64, 64, false, false, false, new EntityID("cynelin/albetra/bmap", 3000)));
 
             };
             Distort.Anxiety = 0f;
