@@ -28,31 +28,30 @@ public class GlitchTracker : Entity
     public override void Update()
     {
         base.Update();
-        Player entity = base.Scene.Tracker.GetEntity<Player>();
-        Level level = base.Scene as Level;
-        if (entity != null)
+        Player player = base.Scene.Tracker.GetEntity<Player>();
+        if (player != null)
         {
             // Sits 8 pixels above the top of the player's hitbox, re-read every frame.
-            Position = new Vector2(entity.Position.X, entity.Top - 8f);
+            Position = new Vector2(player.Position.X, player.Top - 8f);
         }
     }
 
     public override void Render()
     {
         base.Render();
-        Vector2 zero;
+        Vector2 goal;
         // followIndex 0 aims at the first goal; any other value aims at the second.
         if (followIndex == 0)
         {
-            zero = new Vector2(2367f, -1112f);
+            goal = new Vector2(2367f, -1112f);
         }
         else
         {
-            zero = new Vector2(10687f, -40f);
+            goal = new Vector2(10687f, -40f);
         }
         // Angle is from goal to marker, so the texture's facing must match that direction.
-        float num = (float)Math.Atan2(Position.Y - zero.Y, Position.X - zero.X);
-        texture.DrawOutlineCentered(Position, Color.Black, 1f, num);
-        texture.DrawCentered(Position, Color.White, 1f, num);
+        float angle = (float)Math.Atan2(Position.Y - goal.Y, Position.X - goal.X);
+        texture.DrawOutlineCentered(Position, Color.Black, 1f, angle);
+        texture.DrawCentered(Position, Color.White, 1f, angle);
     }
 }
