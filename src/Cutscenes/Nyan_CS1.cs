@@ -2,7 +2,6 @@ using Monocle;
 using System.Collections;
 using Celeste.Mod.peldaro.Entities;
 using Microsoft.Xna.Framework;
-using System;
 
 namespace Celeste.Mod.peldaro.Cutscenes;
 
@@ -28,12 +27,12 @@ public class Nyan_CS1 : CutsceneEntity
         yield return player.DummyWalkTo(10652, false, 1f);
         // KillTracker runs as a trigger from inside the dialogue, so the marker vanishes
         // mid-conversation.
-        yield return Textbox.Say("cynelin_albetra_compooter5", new Func<IEnumerator>(KillTracker));
+        yield return Textbox.Say("cynelin_albetra_compooter5", KillTracker);
         EndCutscene(Level, true);
     }
     private IEnumerator KillTracker() 
     {
-        Level level = (Scene as Level);
+        Level level = Scene as Level;
         // Assumes a GlitchTracker is in the scene; with none, tracker is null and the next line
         // throws.
         GlitchTracker tracker = Scene.Tracker.GetEntity<GlitchTracker>();
@@ -45,7 +44,7 @@ public class Nyan_CS1 : CutsceneEntity
         // last position.
         Add(new DeathEffect(Calc.HexToColor("CCCCDD"), tracker.Position));
         yield return player.DummyWalkTo(10636, true, 1.5f);
-        yield return (0.5f);
+        yield return 0.5f;
     }
     public override void OnEnd(Level level)
     {

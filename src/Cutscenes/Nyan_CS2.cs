@@ -26,19 +26,19 @@ public class Nyan_CS2 : CutsceneEntity
         player.ForceCameraUpdate = false;
         yield return 2f;
         player.Facing = Facings.Right;
-        (Scene as Level).NextColorGrade("cynelin/albetra/riftend", 0.4f);
+        Level.NextColorGrade("cynelin/albetra/riftend", 0.4f);
         yield return 3.3f;
         yield return Textbox.Say("cynelin_albetra_ending");
         // The walk runs alongside the fade so the player keeps walking right while the screen goes
         // black.
-        Add(new Coroutine(okbuddywalk(), true));
-        (Scene as Level).NextColorGrade("cynelin/albetra/black", 0.2f);
+        Add(new Coroutine(WalkRight(), true));
+        Level.NextColorGrade("cynelin/albetra/black", 0.2f);
         yield return 6f;
         // The area is completed before EndCutscene, six seconds after the fade to black starts.
         Level.CompleteArea(false, false);
         EndCutscene(Level, true);
     }
-    public IEnumerator okbuddywalk() 
+    public IEnumerator WalkRight() 
     {
         // The target x of 20000 is only there so the walk keeps going until the chapter ends.
         yield return player.DummyWalkTo(20000, false, 0.8f);
