@@ -31,8 +31,7 @@ namespace Celeste.Mod.peldaro.Triggers
 			Level level = Scene as Level;
 			// The flag is set before the cutscene starts, so re-entering or reloading the room in
 			// the same session never replays it.
-			bool flag = eventName == "nyan0" && !level.Session.GetFlag("event_nyan0");
-			if (flag)
+			if (eventName == "nyan0" && !level.Session.GetFlag("event_nyan0"))
 			{
 				level.Session.SetFlag("event_nyan0", true);
 				Scene.Add(new Nyan_CS0(player));
@@ -40,15 +39,13 @@ namespace Celeste.Mod.peldaro.Triggers
 				// cutscene runs.
 				RemoveSelf();
 			}
-			bool flag1 = eventName == "nyan1" && !level.Session.GetFlag("event_nyan1");
-            if (flag1)
+            if (eventName == "nyan1" && !level.Session.GetFlag("event_nyan1"))
             {
                 level.Session.SetFlag("event_nyan1", true);
                 Scene.Add(new Nyan_CS1(player));
                 RemoveSelf();
             }
-            bool flag2 = eventName == "nyan2" && !level.Session.GetFlag("event_nyan2");
-            if (flag2)
+            if (eventName == "nyan2" && !level.Session.GetFlag("event_nyan2"))
             {
                 level.Session.SetFlag("event_nyan2", true);
                 Scene.Add(new Nyan_CS2(player));
